@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class BackToStart : MonoBehaviour
+{
+    [SerializeField] private Vector2 _startPosition;
+    [SerializeField] private GameObject _player;
+
+    private void OnTriggerEnter2D(Collider2D collison)
+    {
+        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        {
+            _player.transform.position = _startPosition;
+        }
+    }
+
+    private void OnTriggerStay2D(Collider2D collison)
+    {
+        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        {
+            _player.transform.position = _startPosition;
+        }
+    }
+
+    private void OnTriggerExit2D(Collider2D collison)
+    {
+        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        {
+            _player.transform.position = _startPosition;
+        }
+    }
+}

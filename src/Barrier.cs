@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class Barrier : MonoBehaviour
+{
+    public static Barrier instance;
+    private void Awake()
+    {
+        instance = new Barrier();
+    }
+
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if(collision.gameObject.tag == "Player" && Player.isHuman == false)
+        {
+            Player.instance.GetDamage(100);
+        }
+    }
+    private void OnTriggerStay2D(Collider2D collision)
+    {
+        if(collision.gameObject.tag == "Player" && Player.isHuman == false)
+        {
+            Player.instance.GetDamage(100);
+        }
+    }
+    
+    public void Death()
+    {
+        Destroy(gameObject);
+    }
+}
