@@ -58,6 +58,8 @@ public class Player : MonoBehaviour
         _playerInput.Enable();
         _playerInput.Main.ChangeMode.performed += _ => ChangeMode();
         _playerInput.Main.ChangeMode1.performed += _ => GhostMode();
+        _playerInput.Main.Interactive.performed += _ => StartCoroutine(ManaAddition());
+        _playerInput.Main.Interactive.performed += _ => BreakDownBarrier();
     }
     void Start()
     {
@@ -140,7 +142,6 @@ public class Player : MonoBehaviour
             _isAddition = true;
             _interectiveText.enabled = true;
             _interectiveText.text = $"Вы можете набрать маны: E";
-            _playerInput.Main.Interactive.performed += _ => StartCoroutine(ManaAddition());
         }
 
         if (collision.gameObject.tag == "Barrier" && isHuman)
@@ -148,7 +149,6 @@ public class Player : MonoBehaviour
             _isBreak = true;
             _interectiveText.enabled = true;
             _interectiveText.text = $"Сломать браьер: E";
-            _playerInput.Main.Interactive.performed += _ => BreakDownBarrier();
         }
     }
 
