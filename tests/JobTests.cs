@@ -92,11 +92,14 @@ public class JobTests
     {
         Level l = Play(Drain, "press E", "wait 1.6");
         Assert.Equal(100, l.manaBar.value * 100 + l.enemyScript._health, 3);
+        l.enemyScript._health += 10;
         Program.Do("wait 3");
-        Assert.False(l.enemy);
+        Assert.Equal(10, l.enemyScript._health);
+        Program.Do("leave enemy");
+        Program.Do(Drain);
         Program.Do("press E");
-        Program.Do("wait 1");
         Assert.Equal(1, l.manaBar.value);
+        Assert.False(l.enemy);
     }
 
     [Fact]
@@ -163,6 +166,7 @@ public class JobTests
     {
         Level l = Play(Drain, "press E", "wait 1.6", "leave enemy", Human, "touch sight", "wait 4");
         Assert.True(l.enemy.transform.position.x < 3);
+        Assert.Equal(180, l.enemy.transform.rotation.eulerAngles.y);
         Assert.True(l.healthBar.value < 1);
     }
 
