@@ -14,6 +14,7 @@ public static class Program
 
     public static void Main()
     {
+        Application.quitting += () => _quit = true;
         Start();
         Console.WriteLine(Screen());
         string line;
@@ -27,7 +28,6 @@ public static class Program
     public static void Start()
     {
         Engine.sceneBuilder = _ => level = new Level();
-        Application.quitting += () => _quit = true;
         Engine.Hold(default);
         SceneManager.LoadScene(0);
         Engine.Frame();
