@@ -75,10 +75,10 @@ public class JobTests
     [Fact]
     public void DrainMana_TakesFromTheEnemyUntilTheGhostLeaves()
     {
-        Level l = Play(Drain);
+        Level l = Play(Drain, "leave enemy", Drain);
         Assert.Equal("Вы можете набрать маны: E", l.prompt.text);
-        Play(Drain, "leave enemy", Drain, "press E", "wait 0.6");
-        l = Program.level;
+        Program.Do("press E");
+        Program.Do("wait 0.6");
         Assert.Equal(0.2f, l.manaBar.value, 3);
         Assert.Equal(80, l.enemyScript._health);
         Assert.Equal("Вы можете перевоплотиться: F", l.prompt.text);
