@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public static void Wait(float seconds)
         {
-            for (int i = (int)Math.Round(seconds / 0.02f); i > 0; i--)
+            for (int i = (int)Math.Round(seconds / Time.fixedDeltaTime); i > 0; i--)
             {
                 Frame();
             }
@@ -48,7 +48,7 @@ namespace UnityEngine
                 script._started = true;
                 Send(script, "Start");
             }
-            Time.deltaTime = 0.02f * Time.timeScale;
+            Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
             _time += Time.deltaTime;
             _frame++;
             if (Time.timeScale > 0)
