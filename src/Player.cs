@@ -47,6 +47,7 @@ public class Player : MonoBehaviour
 
     PlayerInput _playerInput;
     Enemy _enemy;
+    IEnumerator _manaSubtraction;
     /// <summary>
     /// Input is built here because OnEnable, which runs after Awake, enables it.
     /// </summary>
@@ -216,7 +217,7 @@ public class Player : MonoBehaviour
             _rigidbody.gravityScale = 1;
             _ghostSprite.SetActive(false);
             _cultistSprite.SetActive(true);
-            StartCoroutine(ManaSubtraction());
+            StartCoroutine(_manaSubtraction = ManaSubtraction());
 
         }
         if (_mana == 100)
@@ -233,7 +234,7 @@ public class Player : MonoBehaviour
             _rigidbody.gravityScale = 0;
             _ghostSprite.SetActive(true);
             _cultistSprite.SetActive(false);
-            StopCoroutine(ManaSubtraction());
+            StopCoroutine(_manaSubtraction);
         }
     }
     IEnumerator ManaSubtraction()
@@ -250,7 +251,7 @@ public class Player : MonoBehaviour
                 yield break;
             }
             yield return new WaitForSeconds(1f);
-            StartCoroutine(ManaSubtraction());
+            StartCoroutine(_manaSubtraction = ManaSubtraction());
         }
     }
     IEnumerator ManaAddition()

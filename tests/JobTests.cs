@@ -70,6 +70,12 @@ public class JobTests
         Assert.Equal(0, l.player.GetComponent<Rigidbody2D>().gravityScale);
         Assert.True(l.ghost.activeSelf && !l.cultist.activeSelf);
         Assert.Equal(0.16f, l.manaBar.value, 3);
+        Program.Do(Human);
+        Program.Do("wait 0.5");
+        Program.Do("press R");
+        Program.Do(Human);
+        Program.Do("wait 1.2");
+        Assert.Equal(0.04f, l.manaBar.value, 3);
     }
 
     [Fact]
