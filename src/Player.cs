@@ -47,6 +47,7 @@ public class Player : MonoBehaviour
 
     PlayerInput _playerInput;
     Enemy _enemy;
+    Barrier _barrier;
     IEnumerator _manaSubtraction;
     /// <summary>
     /// Input is built here because OnEnable, which runs after Awake, enables it.
@@ -141,6 +142,7 @@ public class Player : MonoBehaviour
         if(collision.gameObject.tag == "Enemy")
         {
             _isAddition = true;
+            _enemy = collision.GetComponent<Enemy>();
             _interectiveText.enabled = true;
             _interectiveText.text = $"Вы можете набрать маны: E";
         }
@@ -148,6 +150,7 @@ public class Player : MonoBehaviour
         if (collision.gameObject.tag == "Barrier" && isHuman)
         {
             _isBreak = true;
+            _barrier = collision.GetComponent<Barrier>();
             _interectiveText.enabled = true;
             _interectiveText.text = $"Сломать браьер: E";
         }
@@ -262,7 +265,7 @@ public class Player : MonoBehaviour
         {
             _isAddition = true;
             _mana += _damage;
-            FindObjectOfType<Enemy>().Damage(_damage);
+            _enemy.Damage(_damage);
             UpdateManaUI();
             if(_mana >= _maxMana)
             {
@@ -296,7 +299,7 @@ public class Player : MonoBehaviour
         {
             // Mana can reach zero or below here, which sends Update back to ghost form.
             _mana -= _breakDownMana;
-            FindObjectOfType<Barrier>().Death();
+            _barrier.Death();
         }
     }
     public void GetDamage(int damage)

@@ -21,8 +21,6 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
 
         public static void Destroy(Object obj) => Engine.Destroy(obj);
-
-        public static T FindObjectOfType<T>() where T : Object => Engine.Active().OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object

@@ -22,6 +22,17 @@ public class JobTests
         return Program.level;
     }
 
+    /// <summary>Adds a second object with the tag, after the level's own, and has the player touch it.</summary>
+    static T Another<T>(string tag) where T : MonoBehaviour, new()
+    {
+        var other = new GameObject(tag + " 2") { tag = tag };
+        var collider = other.AddComponent<BoxCollider2D>();
+        collider.isTrigger = true;
+        T script = other.AddComponent<T>();
+        Engine.Touch(Program.level.playerCollider, collider);
+        return script;
+    }
+
     static Vector2 Velocity(Level l) => l.player.GetComponent<Rigidbody2D>().velocity;
     static bool Running(Level l) => l.player.GetComponent<Animator>().GetBool("isRuningRight");
 
@@ -91,6 +102,13 @@ public class JobTests
         Program.Do("leave enemy");
         Program.Do("wait 1");
         Assert.Equal(0.2f, l.manaBar.value, 3);
+        Enemy other = Another<Enemy>("Enemy");
+        other.enabled = false;
+        other._health = 100;
+        Program.Do("press E");
+        Program.Do("wait 0.6");
+        Assert.Equal(80, other._health);
+        Assert.Equal(80, l.enemyScript._health);
     }
 
     [Fact]
@@ -116,6 +134,11 @@ public class JobTests
         Program.Do("press E");
         Assert.False(l.barrier);
         Assert.Equal(0.16f, l.manaBar.value, 3);
+        l = Play(Drain, "press E", "wait 1.6", "leave enemy", Human);
+        Barrier touched = Another<Barrier>("Barrier");
+        Program.Do("press E");
+        Assert.False(touched);
+        Assert.True(l.barrier);
     }
 
     [Fact]
