@@ -152,7 +152,7 @@ public class Enemy : MonoBehaviour
         if (!_isFollowing)
         {
             transform.position = Vector2.MoveTowards(transform.position, new Vector2(_moveSpots[_randomSpot].position.x, transform.position.y), _speed * Time.fixedDeltaTime);
-            if (Vector2.Distance(transform.position, _moveSpots[_randomSpot].position) < 0.2)
+            if (Vector2.Distance(transform.position, new Vector2(_moveSpots[_randomSpot].position.x, transform.position.y)) < 0.2)
             {
                 if (_waitTime <= 0)
                 {

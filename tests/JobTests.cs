@@ -188,6 +188,15 @@ public class JobTests
         Assert.Equal(x < 5 ? 180 : 0, l.enemy.transform.rotation.eulerAngles.y);
         Program.Do("wait 1");
         Assert.Equal(x < 5 ? 3 : 7, l.enemy.transform.position.x);
+        l.enemy.transform.position = new Vector3(x, 1, 0);
+        float min = x, max = x;
+        for (int i = 0; i < 100; i++)
+        {
+            Program.Do("wait 0.5");
+            min = System.Math.Min(min, l.enemy.transform.position.x);
+            max = System.Math.Max(max, l.enemy.transform.position.x);
+        }
+        Assert.True(min < 3.2f && max > 6.8f);
     }
 
     [Fact]
