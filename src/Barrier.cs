@@ -5,7 +5,7 @@ public class Barrier : MonoBehaviour
     public static Barrier instance;
     private void Awake()
     {
-        instance = new Barrier();
+        instance = this;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

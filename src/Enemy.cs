@@ -46,7 +46,7 @@ public class Enemy : MonoBehaviour
 
     void Awake()
     {
-        instance = new Enemy();
+        instance = this;
     }
 
     void Start()
