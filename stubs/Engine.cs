@@ -134,7 +134,7 @@ namespace UnityEngine
             _doomed.Clear();
         }
 
-        internal static IEnumerable<Component> Active() => _objects.Where(o => o.activeSelf).SelectMany(o => o._components);
+        static IEnumerable<Component> Active() => _objects.Where(o => o.activeSelf).SelectMany(o => o._components);
 
         static List<MonoBehaviour> Scripts() => Active().OfType<MonoBehaviour>().Where(s => s.enabled).ToList();
 
