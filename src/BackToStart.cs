@@ -5,25 +5,25 @@ public class BackToStart : MonoBehaviour
     [SerializeField] private Vector2 _startPosition;
     [SerializeField] private GameObject _player;
 
-    private void OnTriggerEnter2D(Collider2D collison)
+    private void OnTriggerEnter2D(Collider2D collision)
     {
-        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        if(collision.gameObject.tag == "Player" && Player.isHuman == false)
         {
             _player.transform.position = _startPosition;
         }
     }
 
-    private void OnTriggerStay2D(Collider2D collison)
+    private void OnTriggerStay2D(Collider2D collision)
     {
-        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        if(collision.gameObject.tag == "Player" && Player.isHuman == false)
         {
             _player.transform.position = _startPosition;
         }
     }
 
-    private void OnTriggerExit2D(Collider2D collison)
+    private void OnTriggerExit2D(Collider2D collision)
     {
-        if(collison.gameObject.tag == "Player" && Player.isHuman == false)
+        if(collision.gameObject.tag == "Player" && Player.isHuman == false)
         {
             _player.transform.position = _startPosition;
         }
