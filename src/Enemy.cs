@@ -94,11 +94,11 @@ public class Enemy : MonoBehaviour
 
         if(!_isFollowing)
         {
-            Scale(_moveSpots[_randomSpot].position);
+            Face(_moveSpots[_randomSpot].position);
         }
         if(_isFollowing)
         {
-            Scale(_player.position);
+            Face(_player.position);
         }
         if(!Player.isHuman)
         {
@@ -108,9 +108,9 @@ public class Enemy : MonoBehaviour
 
     #region ADDITIONALLY METHODS
 
-    #region SCALE
+    #region FACE
 
-    private void Scale(Vector3 pos)
+    private void Face(Vector3 pos)
     {
         if(pos.x >= transform.position.x)
         {
