@@ -79,14 +79,14 @@ public class Level
             ("dropdownWithoutPlaceholder", dropdownWithoutPlaceholder), ("dropdownWithPlaceholder", dropdownWithPlaceholder));
     }
 
-    static GameObject Make(string name, string tag = "Untagged", float x = 0)
+    public static GameObject Make(string name, string tag = "Untagged", float x = 0)
     {
         var gameObject = new GameObject(name) { tag = tag };
         gameObject.transform.position = new Vector3(x, 0, 0);
         return gameObject;
     }
 
-    static BoxCollider2D Trigger(GameObject gameObject)
+    public static BoxCollider2D Trigger(GameObject gameObject)
     {
         var collider = gameObject.AddComponent<BoxCollider2D>();
         collider.isTrigger = true;

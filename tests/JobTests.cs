@@ -25,9 +25,8 @@ public class JobTests
     /// <summary>Adds a second object with the tag, after the level's own, and has the player touch it.</summary>
     static T Another<T>(string tag) where T : MonoBehaviour, new()
     {
-        var other = new GameObject(tag + " 2") { tag = tag };
-        var collider = other.AddComponent<BoxCollider2D>();
-        collider.isTrigger = true;
+        GameObject other = Level.Make(tag + " 2", tag);
+        BoxCollider2D collider = Level.Trigger(other);
         T script = other.AddComponent<T>();
         Engine.Touch(Program.level.playerCollider, collider);
         return script;
